@@ -85,12 +85,11 @@ public static class Scenes
             o.transform.position = new Vector3(side * x + 0, y, z); // + 0: no -0.00 on screen
             return o;
         }
-        Collider Box(GameObject o, float x, float y, float z, bool trigger = false)
+        void Box(GameObject o, float x, float y, float z, bool trigger = false)
         {
             var c = o.AddComponent<Collider>();
             c.size = new Vector3(x, y, z);
             c.isTrigger = trigger;
-            return c;
         }
 
         Box(At("Ground", 0, 0, 0, layer: 8), 60, 1, 60);
