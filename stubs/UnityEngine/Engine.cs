@@ -172,15 +172,15 @@ namespace UnityEngine
         public static void Frame()
         {
             Time.frameCount++;
-            var live = objects.ToList();
-            var behaviours = live.SelectMany(o => o.components).OfType<MonoBehaviour>().ToList();
+            var components = objects.SelectMany(o => o.components).ToList();
+            var behaviours = components.OfType<MonoBehaviour>().ToList();
             foreach (var b in behaviours.Where(b => !b.started))
             {
                 b.started = true;
                 Send(b, "Start");
             }
             foreach (var b in behaviours) Send(b, "FixedUpdate");
-            Triggers(live.SelectMany(o => o.components).OfType<Collider>().ToList());
+            Triggers(components.OfType<Collider>().ToList());
             foreach (var b in behaviours) Send(b, "Update");
             foreach (var b in behaviours) b.ResumeCoroutines();
             objects.RemoveAll(o => o.destroyed);
