@@ -1,5 +1,5 @@
-// The start: does the host's part that Unity's player and editor would. It builds the game's scenes in code,
-// feeds the keyboard, mouse and button clicks from standard input, one command a line, and shows the screen as text.
+// The start: the host's part of Unity's player and editor. It builds the game's scenes in code, feeds the
+// keyboard, mouse and button clicks from standard input, one command a line, and shows the screen as text.
 using System;
 using System.Globalization;
 using System.Linq;

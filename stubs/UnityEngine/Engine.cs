@@ -1,5 +1,5 @@
 // Stand-in for Unity's engine (UnityEngine): objects, components, the frame loop, scenes, time and input.
-// Engine is the host's part (Unity's player): the start registers its scenes there and runs frames.
+// Engine is the host's part (Unity's player): the start's scenes and frames.
 using System;
 using System.Collections;
 using System.Collections.Generic;

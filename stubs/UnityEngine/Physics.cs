@@ -16,7 +16,7 @@ namespace UnityEngine
             return Enumerable.Range(0, 3).All(k => Math.Abs(d[k]) < (size[k] + other.size[k]) / 2);
         }
 
-        // Where the ray origin + t * direction enters the box, if it does (a 0 in direction makes infinite bounds)
+        // Where the ray origin + t * direction enters the box, if it does
         internal bool Hit(Vector3 origin, Vector3 direction, out float t)
         {
             float lo = 0, hi = float.MaxValue;
