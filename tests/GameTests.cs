@@ -209,18 +209,27 @@ public class GameTests
         Transform near = Find("Guard2").transform, far = Find("Guard1").transform;
         LampOn();
         Press("Fire1");
-        var noise = Player.position;
+        // A new noise takes the place of the one not yet visited
+        Vector3 first = Player.position, noise = Player.position += new Vector3(2, 0, 0), last = new Vector3(15, 1, 8);
+        Press("Fire1");
         Player.position = new Vector3(-25, 1, 25);
         Vector3 w1 = new Vector3(8, 1, -8), w2 = new Vector3(8, 1, 8);
         var visits = new System.Collections.Generic.List<Vector3> { near.position };
         for (int i = 0; i < 2500; i++)
         {
             Engine.Frame();
-            if (near.position != visits[^1] && new[] { noise, w1, w2 }.Contains(near.position)) visits.Add(near.position);
             Assert.True(Vector3.Distance(far.position, noise) > 10);
+            if (near.position == visits[^1] || !new[] { first, noise, last, w1, w2 }.Contains(near.position)) continue;
+            visits.Add(near.position);
+            if (visits.Count == 2)
+            {
+                var away = Player.position;
+                Player.position = last;
+                Press("Fire1");
+                Player.position = away;
+            }
         }
-        Assert.Equal(new[] { w2, noise, w2, w1 }, visits.Skip(1).Take(4));
-        Assert.Single(visits, p => p == noise);
+        Assert.Equal(new[] { w2, noise, last, w1, w2 }, visits.Skip(1));
     }
 
     [Fact]
@@ -251,6 +260,7 @@ public class GameTests
         for (int i = 0; i < 100 && Engine.objects.Contains(shot); i++, Engine.Frame()) last = shot.transform.position;
         Assert.DoesNotContain(shot, Engine.objects);
         Assert.True(Vector3.Distance(last, target) <= 0.2f);
+        Assert.Equal(2, Find("Guard2").GetComponent<Guard>().speed);
     }
 
     [Fact]
@@ -282,6 +292,8 @@ public class GameTests
         Wait(15);
         Assert.Equal("", Areas());
         Assert.True(Player.position == new Vector3(0, 1, -12) && !Shot);
+        Engine.Frame();
+        Assert.Equal(2, Find("Guard1").GetComponent<Guard>().speed);
     }
 
     [Fact]
@@ -328,8 +340,7 @@ public class GameTests
     public void ShowDrawsEachGuardPathAsAClosedLoop()
     {
         Scenes.Show();
-        foreach (var drawn in new[] { "sphere (-4.00, 0.00, 0.00) radius 0.3", "sphere (4.00, 0.00, 0.00) radius 0.3",
-            "line (-4.00, 0.00, 0.00) (4.00, 0.00, 0.00)", "line (4.00, 0.00, 0.00) (-4.00, 0.00, 0.00)" })
-            Assert.Contains(drawn, output.ToString());
+        Assert.Contains("sphere (4.00, 0.00, 0.00) radius 0.3\n  line (-4.00, 0.00, 0.00) (4.00, 0.00, 0.00)\n  line (4.00, 0.00, 0.00) (-4.00, 0.00, 0.00)",
+            output.ToString());
     }
 }

@@ -53,6 +53,7 @@ public class Guard : MonoBehaviour
             {
                 newWaypointAdded = false;
                 waypoints.RemoveAt(newWaypointIndex);
+                targetWaypointsIndex--;
             }
             yield return null;
         }
@@ -60,6 +61,11 @@ public class Guard : MonoBehaviour
 
     public void AddWaypoint(Vector3 newWaypointPosition)
     {
+        if (newWaypointAdded)
+        {
+            targetWaypointsIndex = newWaypointIndex - 1;
+            waypoints.RemoveAt(newWaypointIndex);
+        }
         newWaypointIndex = targetWaypointsIndex + 1;
 
         waypoints.Insert(newWaypointIndex, newWaypointPosition);

@@ -5,6 +5,7 @@ using UnityEngine;
 public class GuardAttack : MonoBehaviour
 {
     private float timeBetweenShots;
+    private float startSpeed;
     public Transform playerPosition;
 
     //Variables Projectile
@@ -34,6 +35,7 @@ public class GuardAttack : MonoBehaviour
         canAttack = true;
 
         timeBetweenShots = startTimeBetweenShots;
+        startSpeed = GetComponent<Guard>().speed;
     }
 
     //Metodi Utility
@@ -72,6 +74,8 @@ public class GuardAttack : MonoBehaviour
                 timeBetweenShots -= Time.deltaTime;
 
             }
+        }else if (GetComponent<Guard>().speed is > 0 and <= 0.5f){
+            GetComponent<Guard>().speed = startSpeed;
         }
     }
 
