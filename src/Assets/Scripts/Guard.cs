@@ -11,7 +11,7 @@ public class Guard : MonoBehaviour
     public Transform pathHolder;
 
     private List<Vector3> waypoints;
-    private int targetWaypointsIndex;
+    private int targetWaypointIndex;
     private bool newWaypointAdded = false;
     private int newWaypointIndex;
 
@@ -35,25 +35,25 @@ public class Guard : MonoBehaviour
         transform.position = waypoints[0];
 
 
-        targetWaypointsIndex = 1;
-        Vector3 targetWaypoints = waypoints[targetWaypointsIndex];
+        targetWaypointIndex = 1;
+        Vector3 targetWaypoint = waypoints[targetWaypointIndex];
 
 
         while (true)
         {
-            transform.position = Vector3.MoveTowards(transform.position, targetWaypoints, speed * Time.deltaTime);
-            if (transform.position == targetWaypoints)
+            transform.position = Vector3.MoveTowards(transform.position, targetWaypoint, speed * Time.deltaTime);
+            if (transform.position == targetWaypoint)
             {
 
-                targetWaypointsIndex = (targetWaypointsIndex + 1) % waypoints.Count;
-                targetWaypoints = waypoints[targetWaypointsIndex];
+                targetWaypointIndex = (targetWaypointIndex + 1) % waypoints.Count;
+                targetWaypoint = waypoints[targetWaypointIndex];
                 yield return new WaitForSeconds(waitTime);
             }
-            if (newWaypointAdded && targetWaypointsIndex >= newWaypointIndex)
+            if (newWaypointAdded && targetWaypointIndex >= newWaypointIndex)
             {
                 newWaypointAdded = false;
                 waypoints.RemoveAt(newWaypointIndex);
-                targetWaypointsIndex--;
+                targetWaypointIndex--;
             }
             yield return null;
         }
@@ -63,10 +63,10 @@ public class Guard : MonoBehaviour
     {
         if (newWaypointAdded)
         {
-            targetWaypointsIndex = newWaypointIndex - 1;
+            targetWaypointIndex = newWaypointIndex - 1;
             waypoints.RemoveAt(newWaypointIndex);
         }
-        newWaypointIndex = targetWaypointsIndex + 1;
+        newWaypointIndex = targetWaypointIndex + 1;
 
         waypoints.Insert(newWaypointIndex, newWaypointPosition);
         newWaypointAdded = true;
