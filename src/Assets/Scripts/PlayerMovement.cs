@@ -40,14 +40,14 @@ public class PlayerMovement : MonoBehaviour
         Debug.Log(inputMagnitude);
 
         if(inputMagnitude != 0){
-            PlayMusic();
+            PlayWalkFX();
             }
         else{
             _audioSource.Stop();
         }
 
     }
-    private void PlayMusic(){
+    private void PlayWalkFX(){
         if(_audioSource.isPlaying) return;
         _audioSource.Play();
     }
