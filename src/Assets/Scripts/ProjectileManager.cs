@@ -39,12 +39,12 @@ public class ProjectileManager : MonoBehaviour
             //Se lo trova riportalo
             DestroyProjectile();
             Transform startpos = GameObject.FindGameObjectWithTag("StartPoint").GetComponent<Transform>();
-            GameObject playerAudio = GameObject.FindGameObjectWithTag("Player");
-            if(!playerAudio.GetComponent<PlayerCombat>()._audioSource.isPlaying){
-                playerAudio.GetComponent<PlayerCombat>()._audioSource.Play();
+            GameObject playerObject = GameObject.FindGameObjectWithTag("Player");
+            if(!playerObject.GetComponent<PlayerCombat>()._audioSource.isPlaying){
+                playerObject.GetComponent<PlayerCombat>()._audioSource.Play();
             }
-            playerAudio.GetComponent<PlayerCombat>().healthBar.SetMaxLamp(100);
-            Transform playerTransform = playerAudio.GetComponent<Transform>();
+            playerObject.GetComponent<PlayerCombat>().healthBar.SetMaxLamp(100);
+            Transform playerTransform = playerObject.GetComponent<Transform>();
             playerTransform.position = new Vector3(startpos.position.x, playerTransform.position.y, startpos.position.z);
             
         }
